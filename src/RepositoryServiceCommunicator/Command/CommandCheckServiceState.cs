@@ -1,0 +1,31 @@
+using System.Text;
+
+using SOLLATRA.RepositoryServiceCommunicator.Util;
+
+namespace SOLLATRA.RepositoryServiceCommunicator.Command
+{
+    class CommandCheckServiceState : IRSCommand
+    {
+        private const int version = 1;
+
+        internal CommandCheckServiceState()
+        {
+        }
+
+        #region IRSCommand Members
+
+        public string BuildCommandEntityBody()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine("<?xml version=\"1.0\" encoding=\"UTF-8\" ?>");
+            sb.AppendLine("<repo_service>");
+            sb.AppendLine("  <request command=\"get_rs_state\" version=\"" + XmlUtil.Esc(version.ToString()) + "\"/>");
+            sb.AppendLine("  <data/>");
+            sb.AppendLine("</repo_service>");
+
+            return sb.ToString();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.IO;
+
+
+namespace SOLLATRA.RepositoryServiceCommunicator
+{
+    internal static class UtilBase64
+    {
+        internal static string FileToBase64(string fileName)
+        {
+            if (!File.Exists(fileName))
+            {
+                return null;
+            }
+            using (FileStream fs = new FileStream(fileName, FileMode.Open))
+            {
+                Byte[] orgbuffer = new Byte[fs.Length];
+                fs.Read(orgbuffer, 0, (int)fs.Length);
+                string encBuff = Convert.ToBase64String(orgbuffer);
+
+                return encBuff;
+            }
+        }
+    }
+}
