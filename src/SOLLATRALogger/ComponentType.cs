@@ -1,0 +1,7 @@
+namespace SOLLATRA.SOLLATRALogger
+{
+    internal enum ComponentType
+    {
+        RepoClient
+    }
+}
