@@ -15,6 +15,7 @@ namespace SOLLATRA.RepositoryService
     internal class RepositoryServiceStub
     {
         private HttpListener listener = new HttpListener();
+        private object listenerLock = new object();
         private Thread serveThread;
         private XmlDocument users = new XmlDocument();
         private ProfileStore userProfiles = new ProfileStore();
@@ -40,17 +41,31 @@ namespace SOLLATRA.RepositoryService
 
         internal void Stop()
         {
-            this.listener.Close();
+            lock (this.listenerLock)
+            {
+                this.listener.Close();
+            }
             this.serveThread.Join();
         }
 
         private void Serve()
         {
-            while (this.listener.IsListening)
+            while (true)
             {
+                // Waiting begins under the lock that Stop() closes with: a wait begun as the listener closes would never end.
+                IAsyncResult waiting;
+                lock (this.listenerLock)
+                {
+                    if (!this.listener.IsListening)
+                    {
+                        return;
+                    }
+                    waiting = this.listener.BeginGetContext(null, null);
+                }
+
                 try
                 {
-                    HttpListenerContext context = this.listener.GetContext();
+                    HttpListenerContext context = this.listener.EndGetContext(waiting);
                     string body;
                     using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                     {
