@@ -80,7 +80,7 @@ namespace SOLLATRA.RepositoryService
                 }
                 catch (Exception)
                 {
-                    // Stop() ends GetContext; a client that went away ends only its own request.
+                    // Stop() ends the wait; a client that went away ends only its own request.
                 }
             }
         }
