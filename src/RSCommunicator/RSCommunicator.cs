@@ -78,6 +78,7 @@ namespace SOLLATRA.RepositoryServiceCommunicator
                 else
                 {
                     logger.Error("RSCommunicator", "ReadUserProfile", "[Fail] ProfileName:{0} result:{1}", profileName, response.GetResult());
+                    returnValue = RSResult.Error;
                 }
 			}
             catch (System.Exception e)
@@ -122,6 +123,7 @@ namespace SOLLATRA.RepositoryServiceCommunicator
                 else
                 {
                     logger.Error("RSCommunicator", "ReadUserProfileWithLock", "[Fail] ProfileName:{0} result:{1}", profileName, response.GetResult());
+                    returnValue = RSResult.Error;
                 }
             }
             catch (System.Exception e)
@@ -184,11 +186,11 @@ namespace SOLLATRA.RepositoryServiceCommunicator
                 if (response.GetResult() == 0)
                 {
                     string s_list = response.GetDataObject("grouplist");
+                    returnValue = RSResult.Success;
                     if (!string.IsNullOrEmpty(s_list))
                     {
                         returnValue = GroupInformation.CreateListFromXML(s_list, list);
                     }
-                    returnValue = RSResult.Success;
                 }
                 else
                 {
@@ -277,6 +279,7 @@ namespace SOLLATRA.RepositoryServiceCommunicator
                 else
                 {
                     logger.Error("RSCommunicator", "ReadGroupProfile", "[Fail] ProfileName:{0} result:{1}", profileName, response.GetResult());
+                    returnValue = RSResult.Error;
                 }
 			}
 			catch (System.Exception e)
@@ -322,6 +325,7 @@ namespace SOLLATRA.RepositoryServiceCommunicator
                 else
                 {
                     logger.Error("RSCommunicator", "ReadGroupProfileWithLock", "[Fail] ProfileName:{0} result:{1}", profileName, response.GetResult());
+                    returnValue = RSResult.Error;
                 }
             }
             catch (System.Exception e)

@@ -66,7 +66,7 @@ namespace RepositoryServiceCommunicator.Tests
             object secondLock;
             Assert.Equal(RSResult.Success_NoProfile, this.communicator.ReadUserProfileWithLock("hsato", this.readFile, out lockObj));
             Assert.NotNull(lockObj);
-            this.communicator.ReadUserProfileWithLock("hsato", this.readFile, out secondLock);
+            Assert.Equal(RSResult.Error, this.communicator.ReadUserProfileWithLock("hsato", this.readFile, out secondLock));
             Assert.Null(secondLock);
 
             Assert.Equal(RSResult.Error, this.communicator.WriteUserProfile("hsato", this.profileFile, null));
@@ -77,6 +77,7 @@ namespace RepositoryServiceCommunicator.Tests
 
             object groupLock;
             Assert.Equal(RSResult.Success_NoProfile, this.communicator.ReadGroupProfileWithLock("Radiology", this.readFile, out groupLock));
+            Assert.Equal(RSResult.Error, this.communicator.ReadGroupProfileWithLock("Radiology", this.readFile, out secondLock));
             Assert.Equal(RSResult.Error, this.communicator.WriteGroupProfile("Radiology", this.profileFile, null));
             Assert.Equal(RSResult.Success, this.communicator.WriteGroupProfile("Radiology", this.profileFile, groupLock));
         }
