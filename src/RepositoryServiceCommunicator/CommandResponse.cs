@@ -23,7 +23,9 @@ namespace SOLLATRA.RepositoryServiceCommunicator
                 this.Parse();
             }
             catch
-            { }
+            {
+                this.result = -1;
+            }
         }
 
         private RSResult Parse()

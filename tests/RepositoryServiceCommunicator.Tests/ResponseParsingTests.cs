@@ -77,6 +77,8 @@ namespace RepositoryServiceCommunicator.Tests
             Assert.Equal("Bob & Co", response.GetDataObject("target"));
             Assert.Equal(UserList, response.GetDataObject("userlist"));
             Assert.Null(response.GetDataObject("profile"));
+
+            Assert.NotEqual(0, new CommandResponse("<html>not the repository service</html>").GetResult());
         }
     }
 }
