@@ -10,9 +10,9 @@ namespace SOLLATRA.RepositoryServiceCommunicator
         {
             if (!File.Exists(fileName))
             {
-                return null;
+                throw new FileNotFoundException(null, fileName);
             }
-            using (FileStream fs = new FileStream(fileName, FileMode.Open))
+            using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
                 Byte[] orgbuffer = new Byte[fs.Length];
                 fs.Read(orgbuffer, 0, (int)fs.Length);

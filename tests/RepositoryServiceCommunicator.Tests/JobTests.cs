@@ -43,6 +43,7 @@ namespace RepositoryServiceCommunicator.Tests
         public void UserProfileIsWrittenThenReadBackByteForByte()
         {
             Assert.Equal(RSResult.Success, this.communicator.WriteUserProfile("hsato", this.profileFile, null));
+            Assert.Equal(RSResult.Error, this.communicator.WriteUserProfile("hsato", Path.Combine(this.folder, "missing.dat"), null));
             Assert.Equal(RSResult.Success, this.communicator.ReadUserProfile("HSato", this.readFile));
             Assert.Equal(Profile, File.ReadAllBytes(this.readFile));
 
