@@ -1,5 +1,3 @@
-using System.IO.Compression;
-
 using SOLLATRA.RepositoryServiceCommunicator.Command;
 using SOLLATRA.RepositoryServiceCommunicator.HTTP;
 

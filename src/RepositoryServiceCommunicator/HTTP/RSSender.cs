@@ -1,10 +1,8 @@
 using System.Text;
 using System.Net;
 using System.IO;
-using System.Threading;
 
 using SOLLATRA.RepositoryServiceCommunicator.Command;
-using SOLLATRA.RepositoryServiceCommunicator.Util;
 
 
 namespace SOLLATRA.RepositoryServiceCommunicator.HTTP
