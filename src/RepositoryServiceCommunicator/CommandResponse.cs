@@ -79,8 +79,7 @@ namespace SOLLATRA.RepositoryServiceCommunicator
         private int ParseVersion(XmlDocument xmlDoc)
         {
             XmlNode item = xmlDoc.SelectSingleNode("repo_service/response/@version");
-            string sVersion = item.InnerText;
-            return int.Parse(sVersion);
+            return int.Parse(item.InnerText);
         }
 
         private int ParseResult(XmlDocument xmlDoc)
@@ -105,10 +104,9 @@ namespace SOLLATRA.RepositoryServiceCommunicator
                         if (string.Compare(nodeName, "userlist", true) == 0 ||
                             string.Compare(nodeName, "grouplist", true) == 0)
                         {
-                            string doc = item.OuterXml;
                             XmlDocument xmlDoc2 = new XmlDocument();
                             xmlDoc2.XmlResolver = null;
-                            xmlDoc2.LoadXml(doc);
+                            xmlDoc2.LoadXml(item.OuterXml);
 
                             this.data.Add(item.Name, item.OuterXml);
                         }

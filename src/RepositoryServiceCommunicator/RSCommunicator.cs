@@ -110,9 +110,7 @@ namespace SOLLATRA.RepositoryServiceCommunicator
                     fs.Write(b_profile, 0, b_profile.Length);
                     fs.Close();
 
-                    string s_id = response.GetDataObject("lockid");
-                    ProfileLockInfo lockInfo = new ProfileLockInfo(s_id);
-                    lockObj = lockInfo;
+                    lockObj = new ProfileLockInfo(response.GetDataObject("lockid"));
 
                     if (string.IsNullOrEmpty(s_profile))
                     {
@@ -312,9 +310,7 @@ namespace SOLLATRA.RepositoryServiceCommunicator
                     fs.Write(b_profile, 0, b_profile.Length);
                     fs.Close();
 
-                    string s_id = response.GetDataObject("lockid");
-                    ProfileLockInfo lockInfo = new ProfileLockInfo(s_id);
-                    lockObj = lockInfo;
+                    lockObj = new ProfileLockInfo(response.GetDataObject("lockid"));
 
                     if (string.IsNullOrEmpty(s_profile))
                     {

@@ -16,9 +16,7 @@ namespace SOLLATRA.RepositoryServiceCommunicator
             {
                 Byte[] orgbuffer = new Byte[fs.Length];
                 fs.Read(orgbuffer, 0, (int)fs.Length);
-                string encBuff = Convert.ToBase64String(orgbuffer);
-
-                return encBuff;
+                return Convert.ToBase64String(orgbuffer);
             }
         }
     }

@@ -43,9 +43,8 @@ namespace SOLLATRA.RepositoryServiceCommunicator.HTTP
 
         private string BuildUri()
         {
-            string uri = string.Format("http://{0}:{1}/RepositoryService/",
+            return string.Format("http://{0}:{1}/RepositoryService/",
                 this.rsAddress, this.rsPort);
-            return uri;
         }
 
         internal HttpWebResponse GetWebResponse()
