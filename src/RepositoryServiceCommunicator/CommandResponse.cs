@@ -104,9 +104,9 @@ namespace SOLLATRA.RepositoryServiceCommunicator
                         if (string.Compare(nodeName, "userlist", true) == 0 ||
                             string.Compare(nodeName, "grouplist", true) == 0)
                         {
-                            XmlDocument xmlDoc2 = new XmlDocument();
-                            xmlDoc2.XmlResolver = null;
-                            xmlDoc2.LoadXml(item.OuterXml);
+                            XmlDocument listDoc = new XmlDocument();
+                            listDoc.XmlResolver = null;
+                            listDoc.LoadXml(item.OuterXml);
 
                             this.data.Add(item.Name, item.OuterXml);
                         }
